@@ -969,7 +969,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
         /// Matches on the first character only and returns the input unchanged when nothing
         /// matches; an empty string throws. For example, "슬" gives "슬기로운 생활".
         /// </summary>
-        private string convert_to_12fullname(string from_shortname)
+        internal static string convert_to_12fullname(string from_shortname)
         {
             string re = from_shortname;
             switch (from_shortname[0].ToString())
