@@ -262,7 +262,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                         // and 5.
                         if (gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 sb3.Replace("Id=\"" + seq + "\"", "Id=\"" + n_seq + "\"");
@@ -374,7 +374,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                         // something has been embedded.
                         if (isimage && gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 m_temp_exam = m_temp_exam.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
@@ -427,7 +427,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                         if (isimage && gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 sb3.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
@@ -443,7 +443,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                             if (isimage && gok_num != 0)
                             {
-                                for (int seq = 1; seq <= image_num; seq++)
+                                for (int seq = image_num; seq >= 1; seq--)
                                 {
                                     int n_seq = gok_num + seq;
                                     m_temp_chum = m_temp_chum.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
@@ -700,7 +700,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                         if (gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 sb3.Replace("Id=\"" + seq + "\"", "Id=\"" + n_seq + "\"");
@@ -801,7 +801,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                         
                         if (isimage && gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 sb8.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
@@ -851,7 +851,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                         if (isimage && gok_num != 0)
                         {
-                            for (int seq = 1; seq <= image_num; seq++)
+                            for (int seq = image_num; seq >= 1; seq--)
                             {
                                 int n_seq = gok_num + seq;
                                 sb3.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
@@ -867,7 +867,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                             if (isimage && gok_num != 0)
                             {
-                                for (int seq = 1; seq <= image_num; seq++)
+                                for (int seq = image_num; seq >= 1; seq--)
                                 {
                                     int n_seq = gok_num + seq;
                                     sb3.Replace("BinItem=\"" + seq + "\"", "BinItem=\"" + n_seq + "\"");
