@@ -74,10 +74,11 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun.Tests
             string path = Path.Combine(dir, "prt_db", "suh_db", grade, "과학", sno.Substring(0, 1), sno.Substring(1, 2), sno + "_");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             string pics = string.Concat(formats.Select((f, i) => "<PICTURE><IMAGE BinItem=\"" + (i + 1) + "\"/></PICTURE>"));
-            File.WriteAllText(path + "moon", "<P ParaShape=\"2\" Style=\"0\"><TEXT CharShape=\"2\"><CHAR>문항" + sno + "</CHAR>" + pics + "</TEXT></P>");
-            File.WriteAllText(path + "ex", "<P ParaShape=\"2\" Style=\"0\"><TEXT CharShape=\"2\"><CHAR>예시" + sno + "</CHAR>" + pics + "</TEXT></P>");
+            Func<string, string> paragraph = text => "<P ParaShape=\"2\" Style=\"0\"><TEXT CharShape=\"2\">" + text + pics + "</TEXT></P>";
+            File.WriteAllText(path + "moon", paragraph("<CHAR>문항" + sno + "</CHAR>"));
+            File.WriteAllText(path + "ex", paragraph("<CHAR>예시" + sno + "</CHAR>"));
             if (formats.Length == 0) { return; }
-            File.WriteAllText(path + "chum", "<P ParaShape=\"2\" Style=\"0\"><TEXT CharShape=\"2\">" + pics + "</TEXT></P>");
+            File.WriteAllText(path + "chum", paragraph(""));
             File.WriteAllText(path + "bind", "<BINDATALIST Count=\"" + formats.Length + "\">" + string.Concat(formats.Select((f, i) => "<BINITEM BinData=\"" + (i + 1) + "\" Format=\"" + f + "\" Type=\"Embedding\" />")) + "</BINDATALIST>");
             File.WriteAllText(path + "tail", "</SECTION></BODY><TAIL><BINDATASTORAGE>" + string.Concat(formats.Select((f, i) => "<BINDATA Encoding=\"Base64\" Id=\"" + (i + 1) + "\">" + sno + f + "</BINDATA>")) + "</BINDATASTORAGE></TAIL></HWPML>");
         }
