@@ -114,7 +114,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
 
 
-            OleDbConnection conn12 = new OleDbConnection(ConStr);
+            using OleDbConnection conn12 = new OleDbConnection(ConStr);
             conn12.Open();
 
             string db_resource2 = "";
@@ -155,8 +155,8 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                     // Closing brackets are doubled so the subject is read as one bracketed table
                     // name. m_prim is an int, so it goes in as a number.
                     string sql_text = "Select sno, sdan, acha, ayung, anae, ayu, asigim, prim, gori, asigiw, dan, junbimul, uii, dan1, dan2, dan3, dan4, dan5, sungchi From [" + m_subjstr.Replace("]", "]]") + "] where prim = " + m_prim + " order by ahak, sno";
-                    OleDbCommand cc1 = new OleDbCommand(sql_text, conn12);
-                    OleDbDataReader suhang_dbtbr1 = cc1.ExecuteReader();
+                    using OleDbCommand cc1 = new OleDbCommand(sql_text, conn12);
+                    using OleDbDataReader suhang_dbtbr1 = cc1.ExecuteReader();
                     suhang_dbtbr1.Read();
 
                     string m_danwon = read_db.get_text(suhang_dbtbr1[1].ToString());
@@ -582,7 +582,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
 
             string m_gyoka = "수행평가";
-            OleDbConnection conn12 = new OleDbConnection(ConStr);
+            using OleDbConnection conn12 = new OleDbConnection(ConStr);
             conn12.Open();
 
             string db_resource2 = "";
@@ -610,11 +610,11 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                 int fornum = 0;
 
                 string sql_text = "Select sno, sdan, acha, ayung, anae, ayu, asigim, prim, gori, asigiw, dan, junbimul, uii, dan1, dan2, dan3, dan4, dan5, sungchi From [" + m_subjstr.Replace("]", "]]") + "] where ahak = ? order by ahak, sno";
-                OleDbCommand cc1 = new OleDbCommand(sql_text, conn12);
+                using OleDbCommand cc1 = new OleDbCommand(sql_text, conn12);
                 // OLE DB binds "?" by position, so the parameter name is ignored; a null term is
                 // sent as an empty string.
                 cc1.Parameters.AddWithValue("@ahak", hakgi ?? "");
-                OleDbDataReader suhang_dbtbr1 = cc1.ExecuteReader();
+                using OleDbDataReader suhang_dbtbr1 = cc1.ExecuteReader();
                 while (suhang_dbtbr1.Read())
                 {
                     bool istable = false;

@@ -7,7 +7,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public class OleDbConnection
+    public class OleDbConnection : IDisposable
     {
         internal readonly SqliteConnection sqlite;
         private readonly string file = "";
@@ -39,9 +39,14 @@ namespace System.Data.OleDb
         {
             sqlite.Close();
         }
+
+        public void Dispose()
+        {
+            sqlite.Dispose();
+        }
     }
 
-    public class OleDbCommand
+    public class OleDbCommand : IDisposable
     {
         private readonly SqliteCommand command;
 
@@ -56,6 +61,11 @@ namespace System.Data.OleDb
         public OleDbDataReader ExecuteReader()
         {
             return new OleDbDataReader(command.ExecuteReader());
+        }
+
+        public void Dispose()
+        {
+            command.Dispose();
         }
     }
 
@@ -77,7 +87,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public class OleDbDataReader
+    public class OleDbDataReader : IDisposable
     {
         private readonly SqliteDataReader reader;
 
@@ -102,6 +112,11 @@ namespace System.Data.OleDb
         public void Close()
         {
             reader.Close();
+        }
+
+        public void Dispose()
+        {
+            reader.Dispose();
         }
     }
 }
