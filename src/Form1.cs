@@ -160,10 +160,10 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                     suhang_dbtbr1.Read();
 
                     string m_danwon = read_db.get_text(suhang_dbtbr1[1].ToString());
-                    string m_youngyuk = read_db.get_text(suhang_dbtbr1[4].ToString());
-                    string m_yuhyung = read_db.get_text(suhang_dbtbr1[3].ToString());
-                    string m_yuhyung2 = read_db.get_text(suhang_dbtbr1[5].ToString());
-                    string m_sigie = read_db.get_text(suhang_dbtbr1[10].ToString());
+                    string m_naeyong = read_db.get_text(suhang_dbtbr1[4].ToString());
+                    string m_youngyuk = read_db.get_text(suhang_dbtbr1[3].ToString());
+                    string m_yuhyung = read_db.get_text(suhang_dbtbr1[5].ToString());
+                    string m_daesang = read_db.get_text(suhang_dbtbr1[10].ToString());
                     // Month 3 and week 2 give "3월 2주".
                     string m_daysi = suhang_dbtbr1[6].ToString() + "월 " + suhang_dbtbr1[9].ToString() + "주";
                     string m_junbimul = read_db.get_text(suhang_dbtbr1[11].ToString());
@@ -178,8 +178,8 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                     r_file_nm = suhang_dbtbr1[0].ToString();
 
-                    string m_gaemyung = suhang_dbtbr1[18].ToString();
-                    if (m_gaemyung != "") { istable = true; }
+                    string m_sungchi = suhang_dbtbr1[18].ToString();
+                    if (m_sungchi != "") { istable = true; }
                     suhang_dbtbr1.Close();
 
                     string m_subj2 = "";
@@ -310,16 +310,16 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                         sb3.Replace("レ학년", "- " + m_hak + "학년 " + r_file_nm[0] + "학기 -");
                         sb3.Replace("レ학교", "");
                         sb3.Replace("レ단원명", m_danwon);
-                        sb3.Replace("レ평가내용", m_youngyuk);
-                        sb3.Replace("レ영역", m_yuhyung);
-                        sb3.Replace("レ평가유형", m_yuhyung2);
-                        sb3.Replace("レ대상", m_sigie);
+                        sb3.Replace("レ평가내용", m_naeyong);
+                        sb3.Replace("レ영역", m_youngyuk);
+                        sb3.Replace("レ평가유형", m_yuhyung);
+                        sb3.Replace("レ대상", m_daesang);
                         sb3.Replace("レ시기", m_daysi);
                         sb3.Replace("レ준비물", m_junbimul);
                         sb3.Replace("レ유의점", read_db.get_tag2("18", "5", m_uii));
                         if (istable)
                         {
-                            sb3.Replace("レ성취기준", read_db.get_text(m_gaemyung));
+                            sb3.Replace("レ성취기준", read_db.get_text(m_sungchi));
                         }
 
                         string m_temp_et = read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol);
@@ -622,10 +622,10 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                     int m_prim = int.Parse(suhang_dbtbr1[7].ToString());
 
                     string m_danwon = read_db.get_text(suhang_dbtbr1[1].ToString());
-                    string m_youngyuk = read_db.get_text(suhang_dbtbr1[4].ToString());
-                    string m_yuhyung = read_db.get_text(suhang_dbtbr1[3].ToString());
-                    string m_yuhyung2 = read_db.get_text(suhang_dbtbr1[5].ToString());
-                    string m_sigie = read_db.get_text(suhang_dbtbr1[10].ToString());
+                    string m_naeyong = read_db.get_text(suhang_dbtbr1[4].ToString());
+                    string m_youngyuk = read_db.get_text(suhang_dbtbr1[3].ToString());
+                    string m_yuhyung = read_db.get_text(suhang_dbtbr1[5].ToString());
+                    string m_daesang = read_db.get_text(suhang_dbtbr1[10].ToString());
                     string m_daysi = suhang_dbtbr1[6].ToString() + "월 " + suhang_dbtbr1[9].ToString() + "주";
                     string m_junbimul = read_db.get_text(suhang_dbtbr1[11].ToString());
                     string m_uii = suhang_dbtbr1[12].ToString();
@@ -639,8 +639,8 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
 
                     r_file_nm = suhang_dbtbr1[0].ToString();
 
-                    string m_gaemyung = suhang_dbtbr1[18].ToString();
-                    if (m_gaemyung != "") { istable = true; }
+                    string m_sungchi = suhang_dbtbr1[18].ToString();
+                    if (m_sungchi != "") { istable = true; }
 
                     string m_subj2 = "";
                     if (isjundam)
@@ -742,16 +742,16 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                         sb3.Replace("レ학년", "- " + m_hak + "학년 " + r_file_nm[0] + "학기 -");
                         sb3.Replace("レ학교", "");
                         sb3.Replace("レ단원명", m_danwon);
-                        sb3.Replace("レ평가내용", m_youngyuk);
-                        sb3.Replace("レ영역", m_yuhyung);
-                        sb3.Replace("レ평가유형", m_yuhyung2);
-                        sb3.Replace("レ대상", m_sigie);
+                        sb3.Replace("レ평가내용", m_naeyong);
+                        sb3.Replace("レ영역", m_youngyuk);
+                        sb3.Replace("レ평가유형", m_yuhyung);
+                        sb3.Replace("レ대상", m_daesang);
                         sb3.Replace("レ시기", m_daysi);
                         sb3.Replace("レ준비물", m_junbimul);
                         sb3.Replace("レ유의점", read_db.get_tag2("18", "5", m_uii));
                         if (istable)
                         {
-                            sb3.Replace("レ성취기준", read_db.get_text(m_gaemyung));
+                            sb3.Replace("レ성취기준", read_db.get_text(m_sungchi));
                         }
 
                         string m_temp_et = read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol);
