@@ -90,8 +90,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                char tep1 = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pdan")[0];
-                m_gol = tep1.ToString();
+                m_gol = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pdan")[0].ToString();
                 string[] temmm2 = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pgijun").Split('レ');
                 for (int te = 0; te < temmm2.Length; te++)
                 {
@@ -228,9 +227,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                     if (File.Exists(db_resource2 + "bind"))
                     {
                         isimage = true;
-                        string ttt1 = read_db.get_fromfile(db_resource2 + "bind");
-                        string[] split2 = { "Format" };
-                        string[] mok = ttt1.Split(split2, StringSplitOptions.RemoveEmptyEntries);
+                        string[] mok = read_db.get_fromfile(db_resource2 + "bind").Split(new[] { "Format" }, StringSplitOptions.RemoveEmptyEntries);
                         // Splitting on "Format" leaves one piece before the first image, so the
                         // image count is one less than the number of pieces.
                         image_num = mok.Length - 1;
@@ -322,11 +319,9 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                             sb3.Replace("レ성취기준", read_db.get_text(m_sungchi));
                         }
 
-                        string m_temp_et = read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol);
-
                         // The grade table goes in first so that its レa to レe and grade-label
                         // markers are filled by the replacements below.
-                        sb3.Replace("レ기준테이블", m_temp_et);
+                        sb3.Replace("レ기준테이블", read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol));
                         // Three levels use criteria b to d, four use a to d, and any other count
                         // uses a to e. pgijuns must hold at least as many entries as the labels
                         // replaced here.
@@ -486,8 +481,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                string mt3_1 = "</SECTION></BODY><TAIL><BINDATASTORAGE>";
-                sb3.Append(mt3_1);
+                sb3.Append("</SECTION></BODY><TAIL><BINDATASTORAGE>");
                 sb3.Append(sb4);
                 sb3.Append(read_db.get_fromfile(db_resource + "tail_image"));
                 sb2.Append(sb3);
@@ -501,21 +495,15 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                string hhh1 = "<BINDATALIST Count=\"";
-                string hhh2 = "\">";
-                string hhh3 = "</BINDATALIST>";
-                string hhh4 = "<BINITEM BinData=\"";
-                string hhh5 = "\" Format=\"";
-                string hhh6 = "\" Type=\"Embedding\" />";
-                string image_s = hhh1 + gok_num + hhh2;
+                string image_s = "<BINDATALIST Count=\"" + gok_num + "\">";
 
                 for (int iii = 1; iii <= gok_num; iii++)
                 {
                     // With image_type ["jpg", "png", "jpg"] and gok_num 2, the list holds BinData
                     // 1 as png and BinData 2 as jpg.
-                    image_s += hhh4 + iii + hhh5 + image_type[iii] + hhh6;
+                    image_s += "<BINITEM BinData=\"" + iii + "\" Format=\"" + image_type[iii] + "\" Type=\"Embedding\" />";
                 }
-                image_s += hhh3;
+                image_s += "</BINDATALIST>";
                 sb1.Replace("レ그림테그", image_s);
             }
 
@@ -559,8 +547,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                char tep1 = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pdan")[0];
-                m_gol = tep1.ToString();
+                m_gol = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pdan")[0].ToString();
                 string[] temmm2 = inicls.IniControl.getIni(".\\suh.ini", "suhang", "pgijun").Split('レ');
                 for (int te = 0; te < temmm2.Length; te++)
                 {
@@ -681,9 +668,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                     if (File.Exists(db_resource2 + "bind"))
                     {
                         isimage = true;
-                        string ttt1 = read_db.get_fromfile(db_resource2 + "bind");
-                        string[] split2 = { "Format" };
-                        string[] mok = ttt1.Split(split2, StringSplitOptions.RemoveEmptyEntries);
+                        string[] mok = read_db.get_fromfile(db_resource2 + "bind").Split(new[] { "Format" }, StringSplitOptions.RemoveEmptyEntries);
                         image_num = mok.Length - 1;
                         for (int spl1 = 1; spl1 < mok.Length; spl1++)
                         {
@@ -754,9 +739,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
                             sb3.Replace("レ성취기준", read_db.get_text(m_sungchi));
                         }
 
-                        string m_temp_et = read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol);
-                        
-                        sb3.Replace("レ기준테이블", m_temp_et);
+                        sb3.Replace("レ기준테이블", read_db.get_fromfile2(db_resource2 + "pdan" + m_gol, db_resource + "pdan" + m_gol));
                         if (m_gol == "3")
                         {
                             sb3.Replace("レb", m_sjggubn2);
@@ -909,8 +892,7 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                string mt3_1 = "</SECTION></BODY><TAIL><BINDATASTORAGE>";
-                sb3.Append(mt3_1);
+                sb3.Append("</SECTION></BODY><TAIL><BINDATASTORAGE>");
                 sb3.Append(sb4);
                 sb3.Append(read_db.get_fromfile(db_resource + "tail_image"));
                 sb2.Append(sb3);
@@ -922,19 +904,13 @@ namespace dravalio.schoolmaster.hf_save_suh_mun_gijun
             }
             else
             {
-                string hhh1 = "<BINDATALIST Count=\"";
-                string hhh2 = "\">";
-                string hhh3 = "</BINDATALIST>";
-                string hhh4 = "<BINITEM BinData=\"";
-                string hhh5 = "\" Format=\"";
-                string hhh6 = "\" Type=\"Embedding\" />";
-                string image_s = hhh1 + gok_num + hhh2;
+                string image_s = "<BINDATALIST Count=\"" + gok_num + "\">";
 
                 for (int iii = 1; iii <= gok_num; iii++)
                 {
-                    image_s += hhh4 + iii + hhh5 + image_type[iii] + hhh6;
+                    image_s += "<BINITEM BinData=\"" + iii + "\" Format=\"" + image_type[iii] + "\" Type=\"Embedding\" />";
                 }
-                image_s += hhh3;
+                image_s += "</BINDATALIST>";
                 sb1.Replace("レ그림테그", image_s);
             }
 
